@@ -4,9 +4,7 @@ using System.Threading.Tasks;
 using Android.App;
 using Android.Content.PM;
 using Android.Runtime;
-using Android.Support.V7.App;
 using Android.OS;
-using Android.Util;
 using AndroidHUD;
 using ApiLayer;
 using Android.Views;
@@ -23,7 +21,7 @@ namespace Balance.Android.Acitivities
     /// Entry screen for signing up or logging in by e-mail, Facebook or Google; it also receives
     /// the Facebook Graph callback.
     /// </summary>
-    [Activity(WindowSoftInputMode = SoftInput.AdjustPan,ScreenOrientation = ScreenOrientation.Portrait)]
+    [Activity(MainLauncher = true, WindowSoftInputMode = SoftInput.AdjustPan,ScreenOrientation = ScreenOrientation.Portrait)]
     public class SignupActivity : Activity, GraphRequest.IGraphJSONObjectCallback
     {
         private enum PendingAction
@@ -105,7 +103,7 @@ namespace Balance.Android.Acitivities
 
             // Skips the form when a Balance login is already recorded; the activity itself stays
             // open behind the menu.
-            if (BaseClient.Pref.GetInt("AlreadyLogin")==(int)LoginType.Balance)
+            if (BaseClient.Pref.GetInt("LoginKey")==(int)LoginType.Balance)
             {
                 StartActivity(typeof(MenuActivity));
             }
@@ -174,7 +172,7 @@ namespace Balance.Android.Acitivities
                     email = email
                 };
 
-                this.App().client.Post<string>("api/Account/ForgotPassword", model, (t) =>
+                this.App().client.Post<string>(Urls.Forgot_Password, model, (t) =>
                 {
                     AndHUD.Shared.Dismiss();
                     Helper.ShowAlert(this, "An email has been sent to (provided email address) with further instructions", "Balance Me");
@@ -203,9 +201,9 @@ namespace Balance.Android.Acitivities
             }
             var auth = new OAuth2Authenticator(
                 clientId: "YOUR_GOOGLE_CLIENT_ID.apps.googleusercontent.com",
-                scope: "https://www.googleapis.com/auth/userinfo.email",
-                authorizeUrl: new Uri("https://accounts.google.com/o/oauth2/auth"),
-                redirectUrl: new Uri("https://auth.example/__/auth/handler"));
+                scope: AuthDetails.GPlusPermission,
+                authorizeUrl: new Uri(AuthDetails.GPlusAuthorizeUrl),
+                redirectUrl: new Uri(AuthDetails.GPlusRedirectUrl));
             configureOAuth(auth, "Google");
         }
         void LoginByFacebook()
@@ -250,7 +248,7 @@ namespace Balance.Android.Acitivities
                     // goes out without a token.
                     e.Account.Properties.TryGetValue("access_token", out access_token);
 
-                    var request_url = string.Format("https://www.googleapis.com/oauth2/v1/userinfo?access_token={0}", access_token);
+                    var request_url = string.Format(Urls.Google_URL, access_token);
                     this.App().client.GenGet<Google>(request_url, (t) =>
                    {
                        var user= new Login {
@@ -294,7 +292,7 @@ namespace Balance.Android.Acitivities
             }
 
             AndHUD.Shared.Show(this, null, -1, MaskType.Black, null, null, true);
-            this.App().client.Post<string>("api/Account/login", model, (t) =>
+            this.App().client.Post<string>(Urls.Login, model, (t) =>
             {
                 AndHUD.Shared.Dismiss();
                 // On success the login type and the server reply are saved before moving on, and
@@ -329,7 +327,7 @@ namespace Balance.Android.Acitivities
             }
 
             AndHUD.Shared.Show(this, null, -1, MaskType.Black, null, null, true);
-            await this.App().client.Post<string>("api/Account/Register", model, (t) =>
+            await this.App().client.Post<string>(Urls.Register, model, (t) =>
             {
                 AndHUD.Shared.Dismiss();
                 BaseClient.Pref.PutInt("LoginKey", (int)LoginType.Balance);
