@@ -1,5 +1,5 @@
-// Stand-in for the Facebook SDK (Xamarin.Facebook) and Xamarin.Auth's OAuth2Authenticator: each
-// sign-in is a plain screen that asks a name and an e-mail, with a sign-in button and Cancel.
+// Stand-ins for the Facebook SDK (Xamarin.Facebook) and Xamarin.Auth's OAuth2Authenticator: each
+// sign-in is a plain screen that asks a name and an e-mail, with Sign in and Cancel.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,195 +16,187 @@ using Xamarin.Facebook.Login;
 
 namespace Android.Runtime
 {
-    internal class SignInActivity : Activity
-    {
-        /// <summary>Shows the form; the sign-in button hands on the typed name and e-mail.</summary>
-        protected void Form(string title, string signIn, Action<string, string> onSignIn, Action onCancel)
-        {
-            var box = new LinearLayout(this);
-            var name = new EditText(this) { Tag = "name" };
-            var email = new EditText(this) { Tag = "email" };
-            var ok = new Button(this) { Text = signIn };
-            var cancel = new Button(this) { Text = "Cancel" };
-            ok.Click += (sender, e) => onSignIn(name.Text, email.Text);
-            cancel.Click += (sender, e) => onCancel();
-            foreach (var view in new View[] { new TextView(this) { Text = title }, name, email, ok, cancel }) box.AddView(view);
-            SetContentView(box);
-        }
-    }
+	internal class SignInActivity : Activity
+	{
+		internal static string title;
+		internal static Action<Activity, string, string> signIn;
+		internal static Action<Activity> cancel;
 
-    internal class FacebookActivity : SignInActivity
-    {
-        protected internal override void OnCreate(Bundle savedInstanceState) => Form("Facebook sign-in", "Log in", (name, email) =>
-        {
-            Xamarin.Facebook.AccessToken.CurrentAccessToken = new Xamarin.Facebook.AccessToken
-            {
-                UserId = ((uint)email.Aggregate(17, (h, c) => h * 31 + c)).ToString(), name = name, email = email
-            };
-            SetResult(Result.Ok);
-            Finish();
-        }, Finish);
-    }
-
-    internal class GoogleActivity : SignInActivity
-    {
-        /// <summary>Asks the authorize URL for a token for the typed account.</summary>
-        protected internal override void OnCreate(Bundle savedInstanceState) => Form("Google sign-in", "Sign in", async (name, email) =>
-        {
-            var auth = Xamarin.Auth.OAuth2Authenticator.current;
-            Xamarin.Auth.Account account = null;
-            try
-            {
-                var reply = await new HttpClient(new AndroidClientHandler()).GetStringAsync(
-                    auth.url + "&name=" + Uri.EscapeDataString(name) + "&email=" + Uri.EscapeDataString(email));
-                account = new Xamarin.Auth.Account { Username = email };
-                foreach (var pair in reply.Split('&').Select(p => p.Split('='))) account.Properties[pair[0]] = Uri.UnescapeDataString(pair[1]);
-            }
-            catch (HttpRequestException)
-            {
-            }
-            Finish();
-            auth.Complete(account);
-        }, () =>
-        {
-            Finish();
-            Xamarin.Auth.OAuth2Authenticator.current.Complete(null);
-        });
-    }
+		protected internal override void OnCreate(Bundle savedInstanceState)
+		{
+			var box = new LinearLayout(this);
+			var name = new EditText(this) { Tag = "name" };
+			var email = new EditText(this) { Tag = "email" };
+			var ok = new Button(this) { Text = "Sign in" };
+			var no = new Button(this) { Text = "Cancel" };
+			ok.Click += (sender, e) => signIn(this, name.Text, email.Text);
+			no.Click += (sender, e) => cancel(this);
+			foreach (var view in new View[] { new TextView(this) { Text = title }, name, email, ok, no }) box.AddView(view);
+			SetContentView(box);
+		}
+	}
 }
 
 namespace Xamarin.Facebook
 {
-    public static class FacebookSdk
-    {
-        public static void SdkInitialize(Context applicationContext) { }
-    }
+	public static class FacebookSdk
+	{
+		public static void SdkInitialize(Context applicationContext) { }
+	}
 
-    public interface ICallbackManager
-    {
-        bool OnActivityResult(int requestCode, int resultCode, Intent data);
-    }
+	public interface ICallbackManager
+	{
+		bool OnActivityResult(int requestCode, int resultCode, Intent data);
+	}
 
-    public interface IFacebookCallback
-    {
-        void OnCancel();
-        void OnError(FacebookException error);
-        void OnSuccess(Java.Lang.Object result);
-    }
+	public interface IFacebookCallback
+	{
+		void OnCancel();
+		void OnError(FacebookException error);
+		void OnSuccess(Java.Lang.Object result);
+	}
 
-    public static class CallbackManagerFactory
-    {
-        public static ICallbackManager Create() => new CallbackManager();
-    }
+	public static class CallbackManagerFactory
+	{
+		public static ICallbackManager Create() => new CallbackManager();
+	}
 
-    class CallbackManager : ICallbackManager
-    {
-        internal IFacebookCallback callback;
+	/// <summary>Hands the sign-in screen's result on to the registered callback.</summary>
+	class CallbackManager : ICallbackManager
+	{
+		internal IFacebookCallback callback;
 
-        public bool OnActivityResult(int requestCode, int resultCode, Intent data)
-        {
-            if (requestCode != LoginManager.RequestCode || callback == null) return false;
-            if (resultCode == (int)Result.Ok) callback.OnSuccess(new LoginResult { AccessToken = AccessToken.CurrentAccessToken });
-            else callback.OnCancel();
-            return true;
-        }
-    }
+		public bool OnActivityResult(int requestCode, int resultCode, Intent data)
+		{
+			if (requestCode != LoginManager.RequestCode) return false;
+			if (resultCode == (int)Result.Ok) callback.OnSuccess(new LoginResult { AccessToken = AccessToken.CurrentAccessToken });
+			else callback.OnCancel();
+			return true;
+		}
+	}
 
-    public class FacebookException : Exception { }
+	public class FacebookException : Exception { }
 
-    public class FacebookAuthorizationException : FacebookException { }
+	public class FacebookAuthorizationException : FacebookException { }
 
-    public class AccessToken : Java.Lang.Object
-    {
-        internal string name, email;
+	public class GraphResponse : Java.Lang.Object { }
 
-        public static AccessToken CurrentAccessToken { get; internal set; }
-        public string UserId { get; internal set; }
-    }
+	public class AccessToken : Java.Lang.Object
+	{
+		internal Dictionary<string, string> me;
 
-    public class GraphResponse : Java.Lang.Object { }
+		public static AccessToken CurrentAccessToken { get; internal set; }
+		public string UserId => me["id"];
+	}
 
-    public class GraphRequest : Java.Lang.Object
-    {
-        AccessToken token;
-        IGraphJSONObjectCallback callback;
+	public class GraphRequest : Java.Lang.Object
+	{
+		AccessToken token;
+		IGraphJSONObjectCallback callback;
 
-        public interface IGraphJSONObjectCallback
-        {
-            void OnCompleted(JSONObject @object, GraphResponse response);
-        }
+		public interface IGraphJSONObjectCallback
+		{
+			void OnCompleted(JSONObject @object, GraphResponse response);
+		}
 
-        public Bundle Parameters { get; set; }
+		public Bundle Parameters { get; set; }
 
-        public static GraphRequest NewMeRequest(AccessToken accessToken, IGraphJSONObjectCallback callback) =>
-            new GraphRequest { token = accessToken, callback = callback };
+		public static GraphRequest NewMeRequest(AccessToken accessToken, IGraphJSONObjectCallback callback) =>
+			new GraphRequest { token = accessToken, callback = callback };
 
-        /// <summary>Answers the me-request from the signed-in account, with the fields asked; none without a token.</summary>
-        public void ExecuteAsync() => Phone.Post(() =>
-        {
-            var account = new Dictionary<string, string> { ["id"] = token?.UserId, ["name"] = token?.name, ["email"] = token?.email };
-            var fields = Parameters?.GetString("fields")?.Split(',') ?? account.Keys.ToArray();
-            callback.OnCompleted(token == null ? null : new JSONObject(fields.ToDictionary(f => f, f => account[f])), new GraphResponse());
-        });
-    }
+		/// <summary>Answers the me-request with the asked fields of the signed-in account; none without one.</summary>
+		public void ExecuteAsync() => Phone.Post(() => callback.OnCompleted(
+			token == null ? null : new JSONObject(Parameters.GetString("fields").Split(',').ToDictionary(f => f, f => token.me[f])), new GraphResponse()));
+	}
 }
 
 namespace Xamarin.Facebook.Login
 {
-    public class LoginResult : Java.Lang.Object
-    {
-        public AccessToken AccessToken { get; internal set; }
-    }
+	public class LoginResult : Java.Lang.Object
+	{
+		public AccessToken AccessToken { get; internal set; }
+	}
 
-    public class LoginManager : Java.Lang.Object
-    {
-        internal const int RequestCode = 64206;
+	public class LoginManager : Java.Lang.Object
+	{
+		internal const int RequestCode = 64206;
 
-        public static LoginManager Instance { get; } = new LoginManager();
+		public static LoginManager Instance { get; } = new LoginManager();
 
-        public void RegisterCallback(ICallbackManager callbackManager, IFacebookCallback callback) =>
-            ((CallbackManager)callbackManager).callback = callback;
+		public void RegisterCallback(ICallbackManager callbackManager, IFacebookCallback callback) =>
+			((CallbackManager)callbackManager).callback = callback;
 
-        public void LogInWithReadPermissions(Activity activity, ICollection<string> permissions) =>
-            activity.StartActivityForResult(new Intent(activity, typeof(FacebookActivity)), RequestCode);
-    }
+		public void LogInWithReadPermissions(Activity activity, ICollection<string> permissions)
+		{
+			SignInActivity.title = "Facebook sign-in";
+			SignInActivity.signIn = (screen, name, email) =>
+			{
+				var id = ((uint)email.Aggregate(17, (h, c) => h * 31 + c)).ToString();
+				AccessToken.CurrentAccessToken = new AccessToken { me = new Dictionary<string, string> { ["id"] = id, ["name"] = name, ["email"] = email } };
+				screen.SetResult(Result.Ok);
+				screen.Finish();
+			};
+			SignInActivity.cancel = screen => screen.Finish();
+			activity.StartActivityForResult(new Intent(activity, typeof(SignInActivity)), RequestCode);
+		}
+	}
 }
 
 namespace Xamarin.Auth
 {
-    public class Account
-    {
-        public string Username { get; set; }
-        public Dictionary<string, string> Properties { get; } = new Dictionary<string, string>();
-    }
+	public class Account
+	{
+		public string Username { get; set; }
+		public Dictionary<string, string> Properties { get; } = new Dictionary<string, string>();
+	}
 
-    public class AuthenticatorCompletedEventArgs : EventArgs
-    {
-        public AuthenticatorCompletedEventArgs(Account account) { Account = account; }
-        public Account Account { get; }
-        public bool IsAuthenticated => Account != null;
-    }
+	public class AuthenticatorCompletedEventArgs : EventArgs
+	{
+		public AuthenticatorCompletedEventArgs(Account account) { Account = account; }
+		public Account Account { get; }
+		public bool IsAuthenticated => Account != null;
+	}
 
-    public class OAuth2Authenticator
-    {
-        internal static OAuth2Authenticator current;
-        internal readonly string url;
+	public class OAuth2Authenticator
+	{
+		readonly string url;
 
-        public OAuth2Authenticator(string clientId, string scope, Uri authorizeUrl, Uri redirectUrl)
-        {
-            url = authorizeUrl + "?client_id=" + Uri.EscapeDataString(clientId) + "&scope=" + Uri.EscapeDataString(scope) +
-                "&redirect_uri=" + Uri.EscapeDataString(redirectUrl.ToString()) + "&response_type=token";
-        }
+		public OAuth2Authenticator(string clientId, string scope, Uri authorizeUrl, Uri redirectUrl)
+		{
+			url = $"{authorizeUrl}?client_id={E(clientId)}&scope={E(scope)}&redirect_uri={E(redirectUrl.ToString())}&response_type=token";
+		}
 
-        public bool AllowCancel { get; set; }
-        public event EventHandler<AuthenticatorCompletedEventArgs> Completed;
+		public bool AllowCancel { get; set; }
+		public event EventHandler<AuthenticatorCompletedEventArgs> Completed;
 
-        public Intent GetUI(Context context)
-        {
-            current = this;
-            return new Intent(context, typeof(GoogleActivity));
-        }
+		/// <summary>Sign in asks the authorize URL for a token for the typed account.</summary>
+		public Intent GetUI(Context context)
+		{
+			SignInActivity.title = "Google sign-in";
+			SignInActivity.signIn = async (screen, name, email) =>
+			{
+				Account account = null;
+				try
+				{
+					var reply = await new HttpClient(new AndroidClientHandler()).GetStringAsync(url + "&name=" + E(name) + "&email=" + E(email));
+					account = new Account { Username = email };
+					foreach (var pair in reply.Split('&').Select(p => p.Split('='))) account.Properties[pair[0]] = Uri.UnescapeDataString(pair[1]);
+				}
+				catch (HttpRequestException)
+				{
+				}
+				Complete(screen, account);
+			};
+			SignInActivity.cancel = screen => Complete(screen, null);
+			return new Intent(context, typeof(SignInActivity));
+		}
 
-        internal void Complete(Account account) => Completed?.Invoke(this, new AuthenticatorCompletedEventArgs(account));
-    }
+		void Complete(Activity screen, Account account)
+		{
+			screen.Finish();
+			Completed?.Invoke(this, new AuthenticatorCompletedEventArgs(account));
+		}
+
+		static string E(string value) => Uri.EscapeDataString(value);
+	}
 }
