@@ -42,7 +42,7 @@ namespace Balance.Stubs
 			{
 				if (words[0] == "back") Back();
 				else if (words[0] == "tap") Find(words[1]).PerformClick();
-				else if (words[0] == "type") ((TextView)Find(words[1])).Text = words.Length > 2 ? words[2] : "";
+				else if (words[0] == "type") ((EditText)Find(words[1])).Text = words.Length > 2 ? words[2] : "";
 				else throw new ArgumentException("unknown command " + words[0]);
 			});
 			return Settled();
@@ -66,7 +66,8 @@ namespace Balance.Stubs
 			var top = Phone.Top;
 			screen.AppendLine(top == null ? "== (app closed)" : "== " + top.GetType().Name);
 			if (top != null) Print(top.content, screen);
-			foreach (var dialog in Phone.Dialogs.Where(d => d.owner == top))
+			var dialog = Phone.Dialogs.LastOrDefault(d => d.owner == top);
+			if (dialog != null)
 			{
 				screen.AppendLine("-- dialog");
 				Print(dialog.box, screen);
