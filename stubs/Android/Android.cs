@@ -358,8 +358,6 @@ namespace Android.Widget
 
 	public class Toast : Java.Lang.Object
 	{
-		string text;
-
 		public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast { text = text };
 		public void Show() => Phone.Toasts.Add(text);
 	}
