@@ -31,7 +31,7 @@ namespace Balance.Android
 				// Each weekday's tag is its DayOfWeek number.
 				day.Click += delegate {
 					SelectedDayOfWeek = (DayOfWeek)int.Parse(day.Tag.ToString());
-					OnResume();
+					refresh();
 				};
 			}
 			return view;
@@ -40,6 +40,14 @@ namespace Balance.Android
 		public override void OnResume()
 		{
 			base.OnResume();
+			refresh();
+		}
+
+		/// <summary>
+		/// Marks the chosen weekday and reloads its hour rows.
+		/// </summary>
+		void refresh()
+		{
 			for (int i = 0; i < days.ChildCount; i++)
 				days.GetChildAt(i).SetBackgroundColor(Util.GetResColor(Activity, i == (int)SelectedDayOfWeek ? Resource.Color.blue3 : Resource.Color.white));
 			adapter.UpdateData();
