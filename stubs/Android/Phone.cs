@@ -29,6 +29,7 @@ namespace Android.Runtime
 		static readonly List<(DateTime due, Action run)> queue = new List<(DateTime, Action)>();
 		static int inFlight;
 		static Type resource;
+		static readonly Dictionary<string, XElement> files = new Dictionary<string, XElement>();
 
 		internal static Activity Top => Activities.LastOrDefault();
 
@@ -101,10 +102,12 @@ namespace Android.Runtime
 		internal static string Name(string kind, int id) =>
 			resource.GetNestedType(kind).GetFields().FirstOrDefault(f => (int)f.GetValue(null) == id)?.Name;
 
+		/// <summary>A resource file, read once: rows and colours ask for the same files on every bind.</summary>
 		static XElement Xml(string folder, string name)
 		{
 			var file = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", folder, name + ".xml");
-			return File.Exists(file) ? XElement.Load(file) : null;
+			if (!files.TryGetValue(file, out var xml)) files[file] = xml = File.Exists(file) ? XElement.Load(file) : null;
+			return xml;
 		}
 
 		internal static Color Colour(int id) =>

@@ -51,9 +51,12 @@ namespace Balance.Stubs
 		View Find(string target) => int.TryParse(target, out var n) ? shown[n - 1] :
 			shown.Last(v => v.Id != 0 && Phone.Name("Id", v.Id) == target);
 
+		/// <summary>The dialog on screen: the last one shown by the top activity.</summary>
+		static Dialog TopDialog => Phone.Dialogs.LastOrDefault(d => d.owner == Phone.Top);
+
 		static void Back()
 		{
-			var dialog = Phone.Dialogs.LastOrDefault();
+			var dialog = TopDialog;
 			if (dialog == null) Phone.Top?.Finish();
 			else if (dialog.cancelable) dialog.Dismiss();
 		}
@@ -66,7 +69,7 @@ namespace Balance.Stubs
 			var top = Phone.Top;
 			screen.AppendLine(top == null ? "== (app closed)" : "== " + top.GetType().Name);
 			if (top != null) Print(top.content, screen);
-			var dialog = Phone.Dialogs.LastOrDefault(d => d.owner == top);
+			var dialog = TopDialog;
 			if (dialog != null)
 			{
 				screen.AppendLine("-- dialog");
@@ -110,8 +113,8 @@ namespace Balance.Stubs
 			var device = new Device();
 			Console.Write(device.Launch(Assembly.Load("BalanceAndroid"), data, hosts));
 			string line;
-			while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
-				if (line.Trim() != "") Console.Write(device.Run(line.Trim()));
+			while ((line = Console.ReadLine()?.Trim()) != null && line != "quit")
+				if (line != "") Console.Write(device.Run(line));
 		}
 	}
 }
