@@ -9,7 +9,8 @@ namespace Balance.Android
 	{
 		public DialogFragment1 ()
 		{
-
+			// Set before the dialog is created, or the style is not applied.
+			SetStyle (DialogFragmentStyle.NoTitle, 16974120);
 		}
 		/// <summary>
 		/// Static, so each NewInstance call overwrites it for every dialog.
@@ -27,9 +28,6 @@ namespace Balance.Android
 		{
 			View view1 = inflater.Inflate (Resource.Layout.Edited_Entry, container, false);
 			var _textView_Headline = view1.FindViewById<EditText> (Resource.Id.editText_headline);
-			// Called during OnCreateView, which runs after the dialog's style is normally applied.
-			SetStyle (DialogFragmentStyle.NoTitle, 16974120);
-
 			// The hosting activity must be a CurrentSituationActivity or this cast throws.
 			var _currentActivity = (Acitivities.CurrentSituationActivity)this.Activity;
 			var button_Save = view1.FindViewById<Button> (Resource.Id.btnSubmit);

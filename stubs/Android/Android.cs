@@ -191,7 +191,15 @@ namespace Android.Graphics.Drawables
 {
 	public class Drawable : Java.Lang.Object
 	{
-		internal Color? color;
+		/// <summary>Shared by the drawables of one resource until Mutate, as on Android.</summary>
+		internal Color?[] state = new Color?[1];
+		internal Color? color { get => state[0]; set => state[0] = value; }
+
+		public Drawable Mutate()
+		{
+			state = (Color?[])state.Clone();
+			return this;
+		}
 	}
 
 	public class ColorDrawable : Drawable

@@ -30,6 +30,7 @@ namespace Android.Runtime
 		static int inFlight;
 		static Type resource;
 		static readonly Dictionary<string, XElement> files = new Dictionary<string, XElement>();
+		static readonly Dictionary<int, Color?[]> states = new Dictionary<int, Color?[]>();
 
 		internal static Activity Top => Activities.LastOrDefault();
 
@@ -118,7 +119,9 @@ namespace Android.Runtime
 			var shape = Xml("drawable", Name("Drawable", id));
 			if (shape == null) return new Drawable();
 			var drawable = new GradientDrawable();
-			drawable.SetColor(Color.ParseColor((string)shape.Element("solid").Attribute(android + "color")));
+			if (states.TryGetValue(id, out var state)) drawable.state = state;
+			else states[id] = drawable.state;
+			drawable.color ??= Color.ParseColor((string)shape.Element("solid").Attribute(android + "color"));
 			return drawable;
 		}
 

@@ -175,7 +175,7 @@ namespace Balance.Android.Acitivities
                 this.App().client.Post<string>(Urls.Forgot_Password, model, (t) =>
                 {
                     AndHUD.Shared.Dismiss();
-                    Helper.ShowAlert(this, "An email has been sent to (provided email address) with further instructions", "Balance Me");
+                    Helper.ShowAlert(this, string.Format("An email has been sent to {0} with further instructions", email), "Balance Me");
 
                 }, () =>
                 {

@@ -93,12 +93,10 @@ namespace Balance.Android.Adapters
 			var detail = context.Activity.App().Dal.GetEventDetail(_date);
 
 
-			if (detail.Count() > 0)
+			// Only the first detail of the slot is shown; a slot without its event shows empty.
+			var single = context.Activity.App().Dal.All<Event>().FirstOrDefault(x => x.Id == detail.FirstOrDefault()?.EventId);
+			if (single != null)
 			{
-				// Only the first detail of the slot is shown; a missing matching event leaves
-				// single null.
-				var single = context.Activity.App().Dal.All<Event>().FirstOrDefault(x => x.Id == detail.FirstOrDefault().EventId);
-
 				holder.TxtScore.Text = single.Score.ToString();
 
 
@@ -108,9 +106,9 @@ namespace Balance.Android.Adapters
 			}
 			else
 			{
-				// Recycled rows share a reused background drawable, so an empty slot must reset
+				// Recycled rows keep their background drawable, so an empty slot must reset
 				// every field a filled one set.
-				var drawable = (GradientDrawable)holder.GrayContainer.Background;
+				var drawable = (GradientDrawable)holder.GrayContainer.Background.Mutate();
 				drawable.SetColor(global::Android.Graphics.Color.ParseColor("#F4F4F4"));
 
 				holder.TxtScore.Text = string.Empty;
@@ -162,7 +160,8 @@ namespace Balance.Android.Adapters
 		}
 		void updateGrayContainer(LinearLayout container, int score)
 		{
-			var drawable = (GradientDrawable)container.Background;
+			// Mutate so the color stays this row's, not the state shared by rows of one resource.
+			var drawable = (GradientDrawable)container.Background.Mutate();
 			// Scores 0-3 are dark, 4-7 medium, 8-10 light; other scores keep the recycled row's
 			// previous color.
 			if (score >=0 && score < 4)
