@@ -119,9 +119,9 @@ namespace Android.Runtime
 			var shape = Xml("drawable", Name("Drawable", id));
 			if (shape == null) return new Drawable();
 			var drawable = new GradientDrawable();
-			if (states.TryGetValue(id, out var state)) drawable.state = state;
-			else states[id] = drawable.state;
-			drawable.color ??= Color.ParseColor((string)shape.Element("solid").Attribute(android + "color"));
+			if (!states.TryGetValue(id, out var state))
+				states[id] = state = new Color?[] { Color.ParseColor((string)shape.Element("solid").Attribute(android + "color")) };
+			drawable.state = state;
 			return drawable;
 		}
 

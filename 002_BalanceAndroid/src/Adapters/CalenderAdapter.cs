@@ -90,11 +90,8 @@ namespace Balance.Android.Adapters
 			// slot.
 			var _date = EventHelper.GetDateTime(DailyViewFragment.SelectedDayOfWeek, item);
 
-			var detail = context.Activity.App().Dal.GetEventDetail(_date);
-
-
 			// Only the first detail of the slot is shown; a slot without its event shows empty.
-			var single = context.Activity.App().Dal.All<Event>().FirstOrDefault(x => x.Id == detail.FirstOrDefault()?.EventId);
+			var single = EventHelper.GetSelectedEvent(context.Activity.App().Dal, _date);
 			if (single != null)
 			{
 				holder.TxtScore.Text = single.Score.ToString();
