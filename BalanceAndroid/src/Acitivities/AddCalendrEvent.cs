@@ -8,7 +8,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using ApiLayer;
-using Object = Java.Lang.Object;
 
 namespace Balance.Android.Acitivities
 {
@@ -48,7 +47,7 @@ namespace Balance.Android.Acitivities
                 SelectedDate = DateTime.Now.RoundDown();
             }
             tableDuration = FindViewById<TableLayout>(Resource.Id.tableduration);
-            TxtEventName = (AutoCompleteTextView)FindViewById(Resource.Id.txtEventName);
+            TxtEventName = FindViewById<AutoCompleteTextView>(Resource.Id.txtEventName);
             // Event titles from category 0, de-duplicated, feed the name suggestions.
             var source = this.App().Dal.EventsbyCategory(0);
             var adapter = new ArrayAdapter(this, global::Android.Resource.Layout.SimpleDropDownItem1Line, source.Select(x => x.Title).Distinct().ToArray());
@@ -84,16 +83,16 @@ namespace Balance.Android.Acitivities
                 segmentPressState(tvPersonal,Resource.Drawable.personal_segmented);
 
             };
-            Button clickBtn = FindViewById<Button>(Resource.Id.btnarrow);
-            clickBtn.Click += btnArrow_Click;
-            View surveyLayout1 = FindViewById(Resource.Id.llDate);
-            surveyLayout1.Click += (sender, e) => {
+            Button btnArrow = FindViewById<Button>(Resource.Id.btnarrow);
+            btnArrow.Click += btnArrow_Click;
+            View dateLayout = FindViewById(Resource.Id.llDate);
+            dateLayout.Click += (sender, e) => {
                 DateTimeFragment dateDialog = new DateTimeFragment(this);
                 dateDialog.Show(this.FragmentManager, "DatePicker");
             };
 
-            View surveyLayout2 = FindViewById(Resource.Id.llTime);
-            surveyLayout2.Click += (sender, e) => {
+            View timeLayout = FindViewById(Resource.Id.llTime);
+            timeLayout.Click += (sender, e) => {
                 DateDialog dateDialog = new DateDialog(this);
                 dateDialog.show();
             };
@@ -135,8 +134,8 @@ namespace Balance.Android.Acitivities
                 TxtEventName.Text = Event.Title;
                 // Buttons are found by a tag equal to the stored number, so the score and duration
                 // values must match a button tag.
-                var btnScore = (Button)tableScore.FindViewWithTag(Event.Score.ToString());
-                var btnDuration = (Button)tableDuration.FindViewWithTag(Event.Duration.ToString());
+                var btnScore = tableScore.FindViewWithTag(Event.Score.ToString());
+                var btnDuration = tableDuration.FindViewWithTag(Event.Duration.ToString());
                 // Delayed for the same reason as the default category click; the category switch
                 // also overrides that default.
                 new global::Android.OS.Handler().PostDelayed(() => {
@@ -186,15 +185,13 @@ namespace Balance.Android.Acitivities
         /// </summary>
         void whiteBg(TableLayout t)
         {
-            var tl = t;
             var r1 = FindViewById<TableRow>(Resource.Id.firstRow);
             var r2 = FindViewById<TableRow>(Resource.Id.SecondRow);
-            if (tableDuration == tl)
+            if (tableDuration == t)
             {
-                for (int i = 0; i < tl.ChildCount; i++)
+                for (int i = 0; i < t.ChildCount; i++)
                 {
-                    View v = tl.GetChildAt(i);
-                    TableRow row = (TableRow)v;
+                    var row = (TableRow)t.GetChildAt(i);
                     for (int j = 0; j < row.ChildCount; j++)
                     {
                         // Every child of a duration row is cast to Button, so that table must hold
@@ -206,23 +203,21 @@ namespace Balance.Android.Acitivities
             }
             else
             {
-                for (int i = 0; i < tl.ChildCount; i++)
+                for (int i = 0; i < t.ChildCount; i++)
                 {
-                    View v = tl.GetChildAt(i);
-                    TableRow row = (TableRow)v;
+                    var row = (TableRow)t.GetChildAt(i);
                     for (int j = 0; j < row.ChildCount; j++)
                     {
 
                         View btn = row.GetChildAt(j);
                         if (btn is Button)
                         {
-                            var b = (Button)btn;
                             if (row == r1)
-                                b.SetBackgroundColor(Util.GetResColor(this, Resource.Color.firstRowBtnColor));
+                                btn.SetBackgroundColor(Util.GetResColor(this, Resource.Color.firstRowBtnColor));
                             else if (row == r2)
-                                b.SetBackgroundColor(Util.GetResColor(this, Resource.Color.btwRowBtnColor));
+                                btn.SetBackgroundColor(Util.GetResColor(this, Resource.Color.btwRowBtnColor));
                             else
-                                b.SetBackgroundColor(Util.GetResColor(this, Resource.Color.thirdRowBtnColor));
+                                btn.SetBackgroundColor(Util.GetResColor(this, Resource.Color.thirdRowBtnColor));
                         }
                     
                     }
@@ -235,11 +230,9 @@ namespace Balance.Android.Acitivities
         /// </summary>
         public void innerChilds(TableLayout t, bool isDuration)
         {
-            var tl = t;
-            for (int i = 0; i < tl.ChildCount; i++)
+            for (int i = 0; i < t.ChildCount; i++)
             {
-                View v = tl.GetChildAt(i);
-                TableRow row = (TableRow)v;
+                var row = (TableRow)t.GetChildAt(i);
                 for (int j = 0; j < row.ChildCount; j++)
                 {
 
@@ -277,9 +270,9 @@ namespace Balance.Android.Acitivities
             {
                 this.App().Dal.Update(composeEvent(Event));
                 var details=this.App().Dal.Query<Detail>(x => x.EventId == Event.Id).ToList();
-                foreach (var tt in details)
+                foreach (var detail in details)
                 {
-                    this.App().Dal.Delete(tt);
+                    this.App().Dal.Delete(detail);
                 }
                 this.App().Dal.AddDetails(SelectedDate, Event.Id, Event.Duration);
             }
@@ -296,8 +289,8 @@ namespace Balance.Android.Acitivities
                 this.App().Dal.Add(composeEvent(ev));
                 // The new event's id is taken as the last stored event, which assumes Add appends
                 // it at the end.
-                var e1 = this.App().Dal.All<Event>().LastOrDefault();
-                this.App().Dal.AddDetails(SelectedDate, e1.Id, ev.Duration);
+                var lastEvent = this.App().Dal.All<Event>().LastOrDefault();
+                this.App().Dal.AddDetails(SelectedDate, lastEvent.Id, ev.Duration);
             }
                 Finish();
         }
