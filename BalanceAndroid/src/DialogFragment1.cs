@@ -21,19 +21,18 @@ namespace Balance.Android
 		{
 			decider = dd;
 
-			var fragment = new DialogFragment1 { Arguments = bundle };
-			return fragment;
+			return new DialogFragment1 { Arguments = bundle };
 		}
 		public override global::Android.Views.View OnCreateView (global::Android.Views.LayoutInflater inflater, ViewGroup container,Bundle savedInstanceState)
 		{
-			View view1 = inflater.Inflate (Resource.Layout.Edited_Entry, container, false);
-			var _textView_Headline = view1.FindViewById<EditText> (Resource.Id.editText_headline);
+			View view = inflater.Inflate (Resource.Layout.Edited_Entry, container, false);
+			var _textView_Headline = view.FindViewById<EditText> (Resource.Id.editText_headline);
 			// The hosting activity must be a CurrentSituationActivity or this cast throws.
 			var _currentActivity = (Acitivities.CurrentSituationActivity)this.Activity;
-			var button_Save = view1.FindViewById<Button> (Resource.Id.btnSubmit);
-			var button_Cancel = view1.FindViewById<Button> (Resource.Id.btnCancel);
+			var button_Save = view.FindViewById<Button> (Resource.Id.btnSubmit);
+			var button_Cancel = view.FindViewById<Button> (Resource.Id.btnCancel);
 				
-			button_Save.Click += (e, r) => {
+			button_Save.Click += (sender, e) => {
 
 				// The entered headline is read but not passed anywhere before dismissing.
 				var _title = _textView_Headline.Text;
@@ -47,7 +46,7 @@ namespace Balance.Android
 
 			};
 
-			return view1;
+			return view;
 		}
 	}
 }

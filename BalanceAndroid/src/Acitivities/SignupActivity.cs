@@ -360,14 +360,14 @@ namespace Balance.Android.Acitivities
         /// Builds the stored Facebook profile from the Graph reply, with the picture URL made from
         /// the current user id.
         /// </summary>
-        public void OnCompleted(JSONObject p0, GraphResponse p1)
+        public void OnCompleted(JSONObject json, GraphResponse response)
         {
             var user = new Login
             {
                 user = new User
                 {
-                    firstName = p0.GetString("name"),
-                    email = p0.GetString("email"),
+                    firstName = json.GetString("name"),
+                    email = json.GetString("email"),
                     profile_thumnail = "https://graph.facebook.com/" + AccessToken.CurrentAccessToken.UserId + "/picture?type=square"
                 }
             };

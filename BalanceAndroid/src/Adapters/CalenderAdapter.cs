@@ -59,11 +59,9 @@ namespace Balance.Android.Adapters
 		{
 			var item = Hours[position];
 
-			ViewHolder holder = null;
-
 			var view = convertView;
 
-			holder = view?.Tag as ViewHolder;
+			var holder = view?.Tag as ViewHolder;
 
 			if (holder==null)
 			{
@@ -128,7 +126,7 @@ namespace Balance.Android.Adapters
 					AddCalendrEvent.SelectedDate = EventHelper.GetDateTime(DailyViewFragment.SelectedDayOfWeek, time);
 
 					AddCalendrEvent.Event = EventHelper.GetSelectedEvent(context.Activity.App().Dal, AddCalendrEvent.SelectedDate);
-					context.StartActivity(new global::Android.Content.Intent(context.Activity, typeof(Balance.Android.Acitivities.AddCalendrEvent)));
+					context.StartActivity(new global::Android.Content.Intent(context.Activity, typeof(AddCalendrEvent)));
 				};
 			}
 
